@@ -6,8 +6,6 @@ using System.Runtime.InteropServices;
 
 using System.IO;
 
-using Stimulsoft.Report.Dialogs;
-using Stimulsoft.Report.Print;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Dictionary;
 using Stimulsoft.Report.Components;

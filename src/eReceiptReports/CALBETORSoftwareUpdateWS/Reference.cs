@@ -108,6 +108,9 @@ namespace eReceiptReports.CALBETORSoftwareUpdateWS {
         }
 }
     
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    public delegate void GetLatestProductVersionCompletedEventHandler(object sender, GetLatestProductVersionCompletedEventArgs e);
+    
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
