@@ -57,7 +57,6 @@ namespace Stimulsoft.Report
                 Dictionary.Variables.Add(new StiVariable { Name = (string)variable.Attribute("Name"), Value = (string)variable.Attribute("Value") });
             foreach (XElement page in root.Elements("Page"))
                 Pages.Add(new StiPage { Text = page.Value.Trim() });
-            renderedPages = null;
         }
 
         public void Render(bool showProgress)
