@@ -16,10 +16,10 @@ namespace Tests
 
         public UpdateServiceFixture()
         {
-            ClientSettingsSection section = (ClientSettingsSection)ConfigurationManager.GetSection("applicationSettings/eReceiptReports.Properties.Settings");
+            ClientSettingsSection section = (ClientSettingsSection)ConfigurationManager.OpenExeConfiguration(typeof(UpdateServiceFixture).Assembly.Location).GetSection("applicationSettings/eReceiptReports.Properties.Settings");
             string url = section.Settings.Get("eReceiptReports_CALBETORSoftwareUpdate_Update").Value.ValueXml.InnerText;
-            // Mono's settings provider reads the entry assembly's config, and the runner's test domain has no entry
-            // assembly, so the value in this host's App.config is handed on to Settings here.
+            // Mono's settings provider reads the entry assembly's config, which is the runner's and not this host's,
+            // so the value in this host's App.config is handed on to Settings here.
             Settings.Default["eReceiptReports_CALBETORSoftwareUpdate_Update"] = url;
             server = Process.Start(new ProcessStartInfo("mono", "UpdateService.exe " + new Uri(url).GetLeftPart(UriPartial.Authority) + "/") { UseShellExecute = false, RedirectStandardOutput = true });
             server.StandardOutput.ReadLine();
