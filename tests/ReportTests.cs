@@ -69,6 +69,9 @@ namespace Tests
             Assert.Contains("Hide tax: true", text);
             Assert.Contains("Hide discount: false", text);
             Assert.Contains("Table:", text);
+            report.IsTaxExempt = false;
+            report.CreatePDF(Template, pdf, true);
+            Assert.Contains("Hide tax: false", PdfText(pdf));
         }
 
         [Fact]

@@ -138,10 +138,11 @@ namespace Mail
 		public void SendMessage(ArrayList recipients, string subject, string body, bool sendAsHTML)
 		{
 			System.Net.Mail.MailMessage myMessage = null;
+			System.Net.Mail.SmtpClient smtpClient = null;
 
 			try
 			{
-				System.Net.Mail.SmtpClient smtpClient = new System.Net.Mail.SmtpClient(this.smtpServer);
+				smtpClient = new System.Net.Mail.SmtpClient(this.smtpServer);
 
 				myMessage = new System.Net.Mail.MailMessage();
 				myMessage.From = new System.Net.Mail.MailAddress(this.smtpSender, this.FriendlySenderName);
@@ -210,6 +211,10 @@ namespace Mail
                 if (myMessage != null)
                 {
                     myMessage.Dispose();
+                }
+                if (smtpClient != null)
+                {
+                    smtpClient.Dispose();
                 }
             }
             

@@ -125,8 +125,8 @@ namespace eReceiptReports
                 Configuration config = ConfigurationManager.OpenExeConfiguration(Assembly.GetExecutingAssembly().Location);
                 AppSettingsSection appSettings = (AppSettingsSection)config.GetSection("appSettings");
 
-                // Nothing is written or saved when appSettings has no entries. Otherwise all six
-                // keys must already exist, because the indexer does not create them.
+                // All six keys must already exist, because the indexer does not create them; an
+                // appSettings section with no entries throws, as nothing could be saved.
                 if (appSettings.Settings.Count > 0)
                 {
                     appSettings.Settings["mailServer"].Value = mailConfig.MailServer;
@@ -137,6 +137,10 @@ namespace eReceiptReports
                     appSettings.Settings["email"].Value = mailConfig.Email;
                     // Modified writes back only the settings that changed.
                     config.Save(ConfigurationSaveMode.Modified);
+                }
+                else
+                {
+                    throw new Exception("appSettings has no entries to save the mail settings in");
                 }
             }
             catch (Exception ex)
@@ -282,15 +286,15 @@ namespace eReceiptReports
                     report.Dictionary.Databases[0] = database;
                     if (includeVariables)
                     {
-                        // Tax exemption forces HideTax on, and it stays on for any later report
-                        // run on this instance.
+                        // Tax exemption hides the tax on this report only; HideTax keeps its own value.
+                        bool hideTaxValue = HideTax;
                         if (IsTaxExempt)
-                            HideTax = true;
+                            hideTaxValue = true;
                         // The template must define these variables. Booleans are written in
                         // lowercase as "true" or "false".
                         report.Dictionary.Variables["receiptID"].Value = ReceiptID.ToString();
                         report.Dictionary.Variables["logo"].Value = LogoFilename;
-                        report.Dictionary.Variables["hideTax"].Value = HideTax.ToString().ToLower();
+                        report.Dictionary.Variables["hideTax"].Value = hideTaxValue.ToString().ToLower();
                         report.Dictionary.Variables["hideDiscount"].Value = HideDiscountField.ToString().ToLower();
                         report.Dictionary.Variables["otherFieldName"].Value = OtherFieldName;
                     }
