@@ -183,7 +183,7 @@ namespace Mail
 				// Zero or a negative port keeps the SmtpClient default port.
 				if(this.port > 0)
 				{
-					smtpClient.Port = Convert.ToInt32(port);
+					smtpClient.Port = port;
 				}
 
 				if(this.useTLS)
